@@ -141,9 +141,20 @@ namespace XNACS1Lib
             ThumbSticks = new GamePadThumbSticks(pad.ThumbSticks.Left + Axis(keys, Keys.W, Keys.S), pad.ThumbSticks.Right + Axis(keys, Keys.Up, Keys.Down));
         }
 
-        public bool ButtonAClicked() { return Clicked(Buttons.A); }
-        public bool ButtonBClicked() { return Clicked(Buttons.B); }
-        public bool ButtonBackClicked() { return Clicked(Buttons.Back); }
+        public bool ButtonAClicked()
+        {
+            return Clicked(Buttons.A);
+        }
+
+        public bool ButtonBClicked()
+        {
+            return Clicked(Buttons.B);
+        }
+
+        public bool ButtonBackClicked()
+        {
+            return Clicked(Buttons.Back);
+        }
 
         /// <summary>
         /// True only in the frame in which the button goes down.
@@ -221,8 +232,8 @@ namespace XNACS1Lib
     /// </summary>
     public class XNACS1Circle : XNACS1Primitive
     {
-        public XNACS1Circle(Vector2 center, float radius, string textureName = null) : base(center, textureName == null ?
-            XNACS1Base.mDisc : Texture2D.FromFile(XNACS1Base.mDisc.GraphicsDevice, Path.Combine(AppContext.BaseDirectory, "Content", textureName + ".png")))
+        public XNACS1Circle(Vector2 center, float radius, string textureName = null)
+            : base(center, textureName == null ? XNACS1Base.mDisc : Texture2D.FromFile(XNACS1Base.mDisc.GraphicsDevice, Path.Combine(AppContext.BaseDirectory, "Content", textureName + ".png")))
         {
             Radius = radius;
         }

@@ -156,7 +156,7 @@ namespace ClassExample.Tests
         [Fact]
         public void EscapeEndsTheRun()
         {
-            // Earlier tests' games left GL contexts that SDL's run loop would delete after SDL shut down.
+            // Earlier tests' games left GL contexts that the run loop would delete after SDL shut down.
             ((IList)Field(typeof(GraphicsDevice), "_disposeContexts", null)).Clear();
             mGame.Frame(Keys.Escape);
             mGame.Run();
