@@ -165,17 +165,17 @@ namespace ClassExample
             mParticle1.CenterX = xPos;
             mParticle1.CenterY = yPos;
             mParticle1.Radius = 20;
-            mParticle2.CenterX = xPos - 20;
+            mParticle2.CenterX = xPos + 20;
             mParticle2.CenterY = yPos;
             mParticle2.Radius = 10;
-            mParticle3.CenterX = xPos + 20;
+            mParticle3.CenterX = xPos - 20;
             mParticle3.CenterY = yPos;
             mParticle3.Radius = 10;
             mParticle4.CenterX = xPos;
-            mParticle4.CenterY = yPos - 20;
+            mParticle4.CenterY = yPos + 20;
             mParticle4.Radius = 10;
             mParticle5.CenterX = xPos;
-            mParticle5.CenterY = yPos + 20;
+            mParticle5.CenterY = yPos - 20;
             mParticle5.Radius = 10;
 
             // Every reset picks a new speed: x from -10 to 10 and y from -2 to 2, which differs

@@ -66,7 +66,7 @@ namespace ClassExample.Tests
         /// </summary>
         private void AssertStarAt(float x, float y)
         {
-            Assert.Equal(new[] { (x, y, 20f), (x - 20, y, 10f), (x + 20, y, 10f), (x, y - 20, 10f), (x, y + 20, 10f) }, Circles());
+            Assert.Equal(new[] { (x, y, 20f), (x + 20, y, 10f), (x - 20, y, 10f), (x, y + 20, 10f), (x, y - 20, 10f) }, Circles());
             Assert.InRange(Speed.X, -10, 10);
             Assert.InRange(Speed.Y, -2, 2);
         }
