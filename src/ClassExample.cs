@@ -117,17 +117,11 @@ namespace ClassExample
             leftPaddle.CenterY += 5 * GamePad.ThumbSticks.Left.Y;
             rightPaddle.CenterY += 5 * GamePad.ThumbSticks.Right.Y;
         }
-        /*Operation 10: set random speed
-         * 
-         */ 
         private void SetRandomSpeed(float sx, float sy)
         {
             speedX = sx;
             speedY = sy;
         }
-        /*Operation 11: change to bullseye
-         * 
-         */  
         private void ChangeToBullseye()
         {
             // The outer circles are stacked on the centre with radii 25, 20, 15 and 10 around a
@@ -155,9 +149,6 @@ namespace ClassExample
 
             mParticle1 = new XNACS1Circle(new Vector2(xPos, yPos), 20, "SoccerBall");
         }
-        /*Operation 13: reset star position
-         * 
-         */ 
         private void ResetStarTo(float xPos, float yPos)
         {
             // Radii are restored here as well as positions, so a bullseye returns to the star
@@ -182,9 +173,6 @@ namespace ClassExample
             // from the starting ranges.
             SetRandomSpeed(RandomFloat(-10, 10), RandomFloat(-2, 2));
         }
-        /*Operation 15: move the star
-         * 
-         */ 
         private void MoveStarBy(float dx, float dy)
         {
             mParticle1.CenterX += dx;
@@ -198,9 +186,6 @@ namespace ClassExample
             mParticle5.CenterX += dx;
             mParticle5.CenterY += dy;
         }
-        /*Operation 16: is a star within a paddle?
-         * 
-         */ 
         private bool CollideWithStar(XNACS1Rectangle aPaddle)
         {
             // Only the four outer circles are tested, so the centre circle alone never counts as a
