@@ -20,8 +20,8 @@ namespace ClassExample
         private float speedX;
         private float speedY;
         private XNACS1Circle mParticle1;
-         private XNACS1Circle mParticle2;
-         private XNACS1Circle mParticle3;
+        private XNACS1Circle mParticle2;
+        private XNACS1Circle mParticle3;
         private XNACS1Circle mParticle4;
         private XNACS1Circle mParticle5;
         
